@@ -544,7 +544,10 @@ namespace myNamespace
 		{
 			Application.EnableVisualStyles();
 			Application.SetCompatibleTextRenderingDefault(defaultValue: false);
-			Application.Run(new FormMain());
+			if (RUN_ADMIN())
+			{
+				Application.Run(new FormMain());
+			}
 		}
 
 		public static bool RUN_ADMIN()
