@@ -363,7 +363,10 @@ namespace myNamespace
 		{
 			try
 			{
-				Registry.CurrentUser.CreateSubKey(oKey).SetValue(oName, oValue);
+				using (RegistryKey registryKey = Registry.CurrentUser.CreateSubKey(oKey))
+				{
+					registryKey.SetValue(oName, oValue);
+				}
 			}
 			catch
 			{
