@@ -58,18 +58,13 @@ public class FormMainTests
 		}
 	}
 
-	// Scenarios that end in Application.Exit, or run Program.Main, get an AppDomain of their own.
+	// Scenarios that end in Application.Exit, or run Program.Main, get an AppDomain of their own. It is
+	// not unloaded: Mono may abort the registry's pending flush timer there and crash the run.
+	// It is not unloaded: Mono aborts the registry's pending flush timer there and the run crashes.
 	private static string[] InFreshDomain(string scenario)
 	{
 		AppDomain domain = AppDomain.CreateDomain(scenario, null, AppDomain.CurrentDomain.SetupInformation);
-		try
-		{
-			return ((Runner)domain.CreateInstanceAndUnwrap(typeof(Runner).Assembly.FullName, typeof(Runner).FullName)).Run(scenario);
-		}
-		finally
-		{
-			AppDomain.Unload(domain);
-		}
+		return ((Runner)domain.CreateInstanceAndUnwrap(typeof(Runner).Assembly.FullName, typeof(Runner).FullName)).Run(scenario);
 	}
 
 	private static string[] Start()
