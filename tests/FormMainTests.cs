@@ -39,9 +39,9 @@ public class FormMainTests
 		return texts;
 	}
 
-	private static void DeleteValues(RegistryKey root, string key, params string[] names)
+	private static void DeleteValues(params string[] names)
 	{
-		using (RegistryKey registryKey = root.CreateSubKey(key))
+		using (RegistryKey registryKey = Registry.CurrentUser.CreateSubKey(_BASE.REG_KEY))
 		{
 			foreach (string name in names)
 			{
@@ -60,7 +60,6 @@ public class FormMainTests
 
 	// Scenarios that end in Application.Exit, or run Program.Main, get an AppDomain of their own. It is
 	// not unloaded: Mono may abort the registry's pending flush timer there and crash the run.
-	// It is not unloaded: Mono aborts the registry's pending flush timer there and the run crashes.
 	private static string[] InFreshDomain(string scenario)
 	{
 		AppDomain domain = AppDomain.CreateDomain(scenario, null, AppDomain.CurrentDomain.SetupInformation);
@@ -116,7 +115,7 @@ public class FormMainTests
 		}
 		finally
 		{
-			DeleteValues(Registry.CurrentUser, _BASE.REG_KEY, "SerialKey", "Setup Date", "ProgramInfo Name", "ProgramInfo Version", "ProgramInfo Publisher", "ProgramInfo URL");
+			DeleteValues("SerialKey", "Setup Date", "ProgramInfo Name", "ProgramInfo Version", "ProgramInfo Publisher", "ProgramInfo URL");
 			Registry.LocalMachine.DeleteSubKey(UNINSTALL_KEY, false);
 			Directory.Delete(dir, true);
 		}
@@ -182,7 +181,7 @@ public class FormMainTests
 		}
 		finally
 		{
-			DeleteValues(Registry.CurrentUser, _BASE.REG_KEY, "SerialKey");
+			DeleteValues("SerialKey");
 		}
 	}
 
