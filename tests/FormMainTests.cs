@@ -85,6 +85,7 @@ public class FormMainTests
 		_MODULE.SetRegistryCurrentUser(_BASE.REG_KEY, "ADMIN", "OK");
 		typeof(FormMain).Assembly.GetType("myNamespace.Program").GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { new string[0] });
 		seen.Add(_MODULE.GetRegistryCurrentUser(_BASE.REG_KEY, "ADMIN"));
+		DeleteValues("ADMIN");
 		return seen.ToArray();
 	}
 
