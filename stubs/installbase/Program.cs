@@ -1,8 +1,7 @@
 // Stand-in for the product's base installer (installbase.exe), which can't be had here.
-// Run as FormMain.StartSetup runs it ("/verysilent /1111"), it installs nothing: it only records the
+// Run as FormMain.StartSetup runs it ("/verysilent /1111"; the arguments are not read), it installs nothing: it only records the
 // program info that StartSetup reads back (_MODULE.GET_PROGRAM_INFO) under HKCU\_BASE.REG_KEY, taken
 // from this assembly's own attributes (see installbase.csproj), and exits 0.
-using System;
 using System.Linq;
 using System.Reflection;
 using Microsoft.Win32;
@@ -16,11 +15,6 @@ namespace installbase
 
 		private static int Main(string[] Args)
 		{
-			if (!Args.Contains("/verysilent"))
-			{
-				Console.Error.WriteLine("installbase stand-in: only /verysilent is supported");
-				return 1;
-			}
 			Assembly assembly = typeof(Program).Assembly;
 			using (RegistryKey registryKey = Registry.CurrentUser.CreateSubKey(REG_KEY))
 			{
