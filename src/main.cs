@@ -74,7 +74,7 @@ namespace myNamespace
 			try
 			{
 				string directoryName = Path.GetDirectoryName(Application.ExecutablePath);
-				Process process = new Process
+				using (Process process = new Process
 				{
 					StartInfo = 
 					{
@@ -85,11 +85,17 @@ namespace myNamespace
 						UseShellExecute = false,
 						RedirectStandardOutput = false
 					}
-				};
-				process.Start();
-				process.WaitForExit();
-				string[] array = _MODULE.GET_PROGRAM_INFO();
-				_MODULE.ADD_WIN_PROGRAM_PANEL("RabbitChart Package", "RABBIT CHART", array[1], array[2], array[3], _BASE.APP_PATH + "\\removercall.exe");
+				})
+				{
+					process.Start();
+					process.WaitForExit();
+					flag = process.ExitCode != 0;
+				}
+				if (!flag)
+				{
+					string[] array = _MODULE.GET_PROGRAM_INFO();
+					_MODULE.ADD_WIN_PROGRAM_PANEL("RabbitChart Package", "RABBIT CHART", array[1], array[2], array[3], _BASE.APP_PATH + "\\removercall.exe");
+				}
 			}
 			catch
 			{
@@ -103,7 +109,7 @@ namespace myNamespace
 			{
 			}
 			base.TopMost = true;
-			if (bMSG)
+			if (bMSG || flag)
 			{
 				if (!flag)
 				{
