@@ -315,13 +315,16 @@ namespace myNamespace
 		{
 			try
 			{
-				RegistryKey registryKey = Registry.LocalMachine.CreateSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Uninstall").CreateSubKey(oRegKey);
-				registryKey.SetValue("DisplayIcon", oPathFile);
-				registryKey.SetValue("DisplayName", oName);
-				registryKey.SetValue("DisplayVersion", oVersion);
-				registryKey.SetValue("Publisher", oCompany);
-				registryKey.SetValue("URLInfoAbout", oURL);
-				registryKey.SetValue("UninstallString", oPathFile);
+				using (RegistryKey registryKey2 = Registry.LocalMachine.CreateSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Uninstall"))
+				using (RegistryKey registryKey = registryKey2.CreateSubKey(oRegKey))
+				{
+					registryKey.SetValue("DisplayIcon", oPathFile);
+					registryKey.SetValue("DisplayName", oName);
+					registryKey.SetValue("DisplayVersion", oVersion);
+					registryKey.SetValue("Publisher", oCompany);
+					registryKey.SetValue("URLInfoAbout", oURL);
+					registryKey.SetValue("UninstallString", oPathFile);
+				}
 			}
 			catch
 			{
@@ -395,7 +398,7 @@ namespace myNamespace
 			string text = "";
 			try
 			{
-				text = Registry.LocalMachine.CreateSubKey(oKey).GetValue(oName).ToString();
+				text = Registry.LocalMachine.OpenSubKey(oKey).GetValue(oName).ToString();
 			}
 			catch
 			{
@@ -430,7 +433,7 @@ namespace myNamespace
 			int result = oDefault;
 			try
 			{
-				result = Convert.ToInt16(oNumber);
+				result = Convert.ToInt32(oNumber);
 			}
 			catch
 			{
@@ -469,7 +472,6 @@ namespace myNamespace
 					if (process.ProcessName.ToLower() == pProcessName.ToLower())
 					{
 						process.Kill();
-						break;
 					}
 				}
 			}
@@ -518,6 +520,10 @@ namespace myNamespace
 				if (fileInfo.Exists && fileInfo.Length / 1024 >= 1024)
 				{
 					string text2 = oPath + "\\General" + now.ToString("_yyyyMMdd") + ".log";
+					if (File.Exists(text2))
+					{
+						text2 = oPath + "\\General" + now.ToString("_yyyyMMdd_HHmmss") + ".log";
+					}
 					File.Move(text, text2);
 				}
 			}
