@@ -56,8 +56,7 @@ namespace myNamespace
 			MY_SERIAL = txtSerial.Text.Trim();
 			if (CHECK_SERIAL_KEY(MY_SERIAL, bMSG: true))
 			{
-				string oPath = _BASE.LOG_PATH;
-				_MODULE.SAVE_GENERAL_LOG("<INSTALL>", "", oPath);
+				_MODULE.SAVE_GENERAL_LOG("<INSTALL>", "", _BASE.LOG_PATH);
 				StartSetup(bMSG: true);
 				Application.Exit();
 			}
@@ -533,7 +532,7 @@ namespace myNamespace
 			try
 			{
 				string value = "";
-				oDetail = ((!(oDetail != "")) ? "-" : oDetail);
+				oDetail = (oDetail == "") ? "-" : oDetail;
 				if (oType != "")
 				{
 					value = now.ToString("yyyy-MM-dd") + " " + now.ToString("HH:mm:ss") + "\t" + oType + "\t" + oDetail;
@@ -567,7 +566,6 @@ namespace myNamespace
 
 		public static bool RUN_ADMIN()
 		{
-			bool result = true;
 			string oS = GetOS();
 			if (oS == "7" || oS == "VISTA" || oS == "ANY")
 			{
@@ -611,7 +609,7 @@ namespace myNamespace
 			catch
 			{
 			}
-			return result;
+			return true;
 		}
 
 		public static bool IsAdministrator()
