@@ -69,7 +69,7 @@ namespace myNamespace
 			_MODULE.SetRegistryCurrentUser(_BASE.REG_KEY, "Setup Date", DateTime.Now.ToString("yyyy-MM-dd HH:mm"));
 			_MODULE.KILL_PROCESS("rabbitstock");
 			base.Visible = false;
-			bool flag = false;
+			bool failed = false;
 			try
 			{
 				string directoryName = Path.GetDirectoryName(Application.ExecutablePath);
@@ -88,17 +88,17 @@ namespace myNamespace
 				{
 					process.Start();
 					process.WaitForExit();
-					flag = process.ExitCode != 0;
+					failed = process.ExitCode != 0;
 				}
-				if (!flag)
+				if (!failed)
 				{
-					string[] array = _MODULE.GET_PROGRAM_INFO();
-					_MODULE.ADD_WIN_PROGRAM_PANEL("RabbitChart Package", "RABBIT CHART", array[1], array[2], array[3], _BASE.APP_PATH + "\\removercall.exe");
+					string[] programInfo = _MODULE.GET_PROGRAM_INFO();
+					_MODULE.ADD_WIN_PROGRAM_PANEL("RabbitChart Package", "RABBIT CHART", programInfo[1], programInfo[2], programInfo[3], _BASE.APP_PATH + "\\removercall.exe");
 				}
 			}
 			catch
 			{
-				flag = true;
+				failed = true;
 			}
 			try
 			{
@@ -108,9 +108,9 @@ namespace myNamespace
 			{
 			}
 			base.TopMost = true;
-			if (bMSG || flag)
+			if (bMSG || failed)
 			{
-				if (!flag)
+				if (!failed)
 				{
 					MessageBox.Show("프로그램 설치가 성공적으로 완료되었습니다.", "프로그램 설치", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 				}
@@ -314,8 +314,8 @@ namespace myNamespace
 		{
 			try
 			{
-				using (RegistryKey registryKey2 = Registry.LocalMachine.CreateSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Uninstall"))
-				using (RegistryKey registryKey = registryKey2.CreateSubKey(oRegKey))
+				using (RegistryKey uninstallKey = Registry.LocalMachine.CreateSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Uninstall"))
+				using (RegistryKey registryKey = uninstallKey.CreateSubKey(oRegKey))
 				{
 					registryKey.SetValue("DisplayIcon", oPathFile);
 					registryKey.SetValue("DisplayName", oName);
@@ -334,16 +334,16 @@ namespace myNamespace
 		{
 			try
 			{
-				RegistryKey registryKey = Registry.LocalMachine.CreateSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Uninstall");
-				registryKey.DeleteSubKey(oRegKey);
+				RegistryKey uninstallKey = Registry.LocalMachine.CreateSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Uninstall");
+				uninstallKey.DeleteSubKey(oRegKey);
 			}
 			catch
 			{
 			}
 			try
 			{
-				RegistryKey registryKey2 = Registry.LocalMachine.CreateSubKey("SOFTWARE\\Wow6432Node\\Microsoft\\Windows\\CurrentVersion\\Uninstall");
-				registryKey2.DeleteSubKey(oRegKey);
+				RegistryKey wowUninstallKey = Registry.LocalMachine.CreateSubKey("SOFTWARE\\Wow6432Node\\Microsoft\\Windows\\CurrentVersion\\Uninstall");
+				wowUninstallKey.DeleteSubKey(oRegKey);
 			}
 			catch
 			{
@@ -493,8 +493,8 @@ namespace myNamespace
 
 		public static void SAVE_GENERAL_LOG(string oType, string oDetail, string oPath)
 		{
-			string text = oPath + "\\General.log";
-			FileInfo fileInfo = new FileInfo(text);
+			string logFile = oPath + "\\General.log";
+			FileInfo fileInfo = new FileInfo(logFile);
 			DateTime now = DateTime.Now;
 			try
 			{
@@ -504,7 +504,7 @@ namespace myNamespace
 				}
 				if (fileInfo.Exists)
 				{
-					File.SetAttributes(text, FileAttributes.Normal);
+					File.SetAttributes(logFile, FileAttributes.Normal);
 				}
 			}
 			catch
@@ -518,12 +518,12 @@ namespace myNamespace
 			{
 				if (fileInfo.Exists && fileInfo.Length / 1024 >= 1024)
 				{
-					string text2 = oPath + "\\General" + now.ToString("_yyyyMMdd") + ".log";
-					if (File.Exists(text2))
+					string archiveFile = oPath + "\\General" + now.ToString("_yyyyMMdd") + ".log";
+					if (File.Exists(archiveFile))
 					{
-						text2 = oPath + "\\General" + now.ToString("_yyyyMMdd_HHmmss") + ".log";
+						archiveFile = oPath + "\\General" + now.ToString("_yyyyMMdd_HHmmss") + ".log";
 					}
-					File.Move(text, text2);
+					File.Move(logFile, archiveFile);
 				}
 			}
 			catch
@@ -531,19 +531,19 @@ namespace myNamespace
 			}
 			try
 			{
-				string value = "";
+				string line = "";
 				oDetail = (oDetail == "") ? "-" : oDetail;
 				if (oType != "")
 				{
-					value = now.ToString("yyyy-MM-dd") + " " + now.ToString("HH:mm:ss") + "\t" + oType + "\t" + oDetail;
+					line = now.ToString("yyyy-MM-dd") + " " + now.ToString("HH:mm:ss") + "\t" + oType + "\t" + oDetail;
 				}
 				else
 				{
-					value = "";
+					line = "";
 				}
-				using (StreamWriter streamWriter = new StreamWriter(text, append: true))
+				using (StreamWriter streamWriter = new StreamWriter(logFile, append: true))
 				{
-					streamWriter.WriteLine(value);
+					streamWriter.WriteLine(line);
 				}
 			}
 			catch
@@ -566,18 +566,18 @@ namespace myNamespace
 
 		public static bool RUN_ADMIN()
 		{
-			string oS = GetOS();
-			if (oS == "7" || oS == "VISTA" || oS == "ANY")
+			string os = GetOS();
+			if (os == "7" || os == "VISTA" || os == "ANY")
 			{
-				string text = "";
+				string adminMark = "";
 				try
 				{
-					text = Registry.CurrentUser.CreateSubKey(_BASE.REG_KEY).GetValue("ADMIN").ToString();
+					adminMark = Registry.CurrentUser.CreateSubKey(_BASE.REG_KEY).GetValue("ADMIN").ToString();
 				}
 				catch
 				{
 				}
-				if (!IsAdministrator() && text != "OK")
+				if (!IsAdministrator() && adminMark != "OK")
 				{
 					try
 					{
@@ -633,18 +633,18 @@ namespace myNamespace
 
 		private static string GetOS()
 		{
-			OperatingSystem oSVersion = Environment.OSVersion;
-			Version version = oSVersion.Version;
+			OperatingSystem osVersion = Environment.OSVersion;
+			Version version = osVersion.Version;
 			string result = "NOT SUPPORT";
 			if (File.Exists("c:\\testmode.ini"))
 			{
 				return "TEST";
 			}
-			if (oSVersion.Platform == PlatformID.Win32Windows)
+			if (osVersion.Platform == PlatformID.Win32Windows)
 			{
 				return result;
 			}
-			if (oSVersion.Platform == PlatformID.Win32NT)
+			if (osVersion.Platform == PlatformID.Win32NT)
 			{
 				switch (version.Major)
 				{
